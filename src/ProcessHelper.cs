@@ -1,0 +1,365 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace mdf_md5
+{
+    class ProcessHelper
+    {
+        public Dictionary<string, string> userInfo;
+        private static string FFmpegPath = "nordenia.exe";
+
+        /// <summary>
+        /// 执行ffmpeg命令
+        /// </summary>
+        /// <param name="args"></param>
+        /// <param name="standardOutput"></param>
+        /// <param name="standardError"></param>
+        public static void Process(string args, out string standardOutput, out string standardError)
+        {
+            // Two minutes, in milliseconds, passed to the executor as its limit.
+            int timeOut = 2 * 60 * 1000;//两分钟
+            using (ProcessExecutor executor = new ProcessExecutor(FFmpegPath, args, timeOut))
+            {
+                executor.Execute(out standardOutput, out standardError);
+            }
+        }
+
+
+        /// <summary>
+        /// 执行ffmpeg命令
+        /// </summary>
+        /// <param name="strCmd1"></param>
+        public static void Process(string strCmd1)
+        {
+            System.Diagnostics.Process p = new System.Diagnostics.Process();
+
+            try
+            {
+                // 设置要启动的应用程序
+                p.StartInfo.FileName = FFmpegPath;
+
+                // A leading space separates the arguments from the executable name.
+                p.StartInfo.Arguments = " " + strCmd1.Trim();
+                // 是否使用操作系统shell启动
+                p.StartInfo.UseShellExecute = false;
+
+                //Process returns no output if FFmpeg writes to it's error stream,
+                //so we need to capture it instead.
+                p.StartInfo.RedirectStandardError = true;
+
+                p.StartInfo.CreateNoWindow = true;
+
+                p.Start();
+                // Standard error is read asynchronously so a full pipe cannot stall the converter
+                // before WaitForExit returns.
+                p.BeginErrorReadLine();
+                p.WaitForExit();
+                p.Close(); p.Dispose();
+            }
+            catch (Exception e)
+            {
+                string message = e.Message;
+            }
+
+        }
+
+        /// <summary>
+        /// 获取视频相关信息
+        /// </summary>
+        /// <param name="type"></param>
+        /// <param name="url"></param>
+        /// <returns></returns>
+        public static VideoEntity GetVideoInfo(string type, string url)
+        {
+            VideoEntity entity = new VideoEntity();
+            String path = "";
+            if ("1".Equals(type))
+            {
+                // File name uses the time to the second, so two grabs within one second overwrite
+                // each other's frame.
+                path = "temporarypic\\" + DateTime.Now.ToString("HHmmss") + ".jpg";
+                // Seeks to one second in and writes a single frame; the folder must already exist
+                // for the converter to write it.
+                Process(" -ss 00:00:00 -i \"" + url + "\" -ss 00:00:01 -frames:v 1 " + path);
+            }
+            else if ("2".Equals(type))
+            {
+                path = url;
+            }
+            // The image file stays locked until the Image is disposed, which never happens here.
+            Image RetImage = System.Drawing.Image.FromFile(path);
+            var img = new Bitmap(RetImage);
+            var size = new Size(img.Width, img.Height);
+            entity.Width = size.Width;
+            entity.Height = size.Height;
+            return entity;
+        }
+
+        /// <summary>
+        /// 获取视频时长
+        /// </summary>
+        /// <param name="sourceFile"></param>
+        /// <returns></returns>
+        public static String GetVideoDuration(string sourceFile)
+        {
+            string duration = "";
+
+            System.Diagnostics.Process p = new System.Diagnostics.Process();
+            p.StartInfo.FileName = FFmpegPath;
+            p.StartInfo.Arguments = " -i \"" + sourceFile + "\"";
+            p.StartInfo.RedirectStandardOutput = true;
+            p.StartInfo.UseShellExecute = false;
+            p.StartInfo.CreateNoWindow = true;
+            p.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+            p.StartInfo.RedirectStandardError = true;
+
+            p.Start();
+            StreamReader reader = p.StandardError;//截取输出流  
+            // The converter prints stream details to standard error; after a one second wait
+            // ReadToEnd still blocks until the stream closes, so the whole report is read.
+            p.WaitForExit(1000);//等待1秒，单位是毫秒  
+            string line = reader.ReadToEnd();//读取输出流
+            try
+            {
+                // Reads exactly eight characters after "Duration: ", so "Duration: 01:02:03.45"
+                // yields "01:02:03"; fractional seconds are dropped. If the marker is absent,
+                // IndexOf gives -1 and the slice starts near the beginning of the output instead
+                // of throwing.
+                duration = line.Substring(line.IndexOf("Duration: ") + "Duration: ".Length, "00:00:00".Length);
+            }
+            catch (Exception e)
+            {
+            }
+            return duration;
+        }
+
+        /// <summary>
+        /// 获取视频帧速
+        /// </summary>
+        /// <param name="sourceFile"></param>
+        /// <returns></returns>
+        public static String GetVdioFps(string sourceFile)
+        {
+            string fps = "";
+
+            System.Diagnostics.Process p = new System.Diagnostics.Process();
+            p.StartInfo.FileName = FFmpegPath;
+            p.StartInfo.Arguments = " -i \"" + sourceFile + "\"";
+            p.StartInfo.RedirectStandardOutput = true;
+            p.StartInfo.UseShellExecute = false;
+            p.StartInfo.CreateNoWindow = true;
+            p.StartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+            p.StartInfo.RedirectStandardError = true;
+
+            p.Start();
+            StreamReader reader = p.StandardError;//截取输出流  
+            p.WaitForExit(1000);//等待1秒，单位是毫秒  
+            string line = reader.ReadToEnd();//读取输出流
+            try
+            {
+                // Takes the five characters before " fps," plus the separator; for "25 fps," that
+                // slice is "s, 25 ", which has no dot, so characters 3..4 give "25". A value like
+                // "29.97" is rounded to "30".
+                fps = line.Substring(line.IndexOf(" fps,") - "00.00".Length, "00.00 ".Length);
+                if (fps.IndexOf(".") < 0)
+                {
+                    fps = fps.Substring(3, 2);
+                }
+                fps = Math.Round(Double.Parse(fps), 0) + "";
+            }
+            catch (Exception e)
+            {
+            }
+            return fps;
+        }
+
+
+        /// <summary>
+        /// 登录验证
+        /// </summary>
+        public static HttpResult userLogin(string url, string param, WebHeaderCollection header = null, string cookie = null)
+        {
+            HttpHelper hper = new HttpHelper();
+            HttpItem item = new HttpItem()
+            {
+                URL = url,
+                Method = "POST",
+                UserAgent = "Mozilla/5.0 (Windows NT 6.3; WOW64; rv:40.0) Gecko/20100101 Firefox/40.0",
+                Accept = "*/*",
+                Referer = url,
+                Allowautoredirect = false,
+                Postdata = param,
+                ResultType = ResultType.String
+            };
+            // Forces TLS 1.2 for every later request made through ServicePointManager in this
+            // process, not only this one.
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+            item.ContentType = "application/json";
+            if (cookie != null)
+            {
+                item.Cookie = cookie;
+            }
+            if (header != null)
+            {
+                item.Header = header;
+            }
+
+            return hper.GetHtml(item);
+        }
+
+        /// <summary>
+        /// 获取mac地址
+        /// </summary>
+        /// <returns></returns>
+        public static string getmac()
+        {
+            try
+            {
+                System.Net.NetworkInformation.NetworkInterface[] adapters = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
+                foreach (System.Net.NetworkInformation.NetworkInterface adapter in adapters)
+                {
+                    // Returns the address of the first adapter enumerated, whatever its kind or
+                    // state; the fallback value is returned only when there are no adapters or
+                    // enumeration throws.
+                    return BitConverter.ToString(adapter.GetPhysicalAddress().GetAddressBytes());
+                }
+            }
+            catch (Exception e)
+            {
+            }
+            return "00-00-00-00-00-00";
+        }
+
+        /// <summary>
+        /// 校验url
+        /// </summary>
+        /// <param name="url"></param>
+        /// <returns></returns>
+        public static bool CheckPageUrl(string url)
+        {
+            bool suc = false;
+            try
+            {
+                // Any address already containing "http" anywhere is left unchanged; otherwise a
+                // plain http scheme is prefixed.
+                if (url.IndexOf("http").Equals(-1))
+                {
+                    url = "http://" + url;
+                }
+
+                HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(url);
+                req.UserAgent = "Mozilla/5.0 (Windows NT 6.1; WOW64; Trident/7.0; rv:11.0) like Gecko";
+                req.Method = "GET";
+                // GetResponse throws for error status codes, which the catch turns into false;
+                // only 200 counts as reachable.
+                HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+                if (res.StatusCode == HttpStatusCode.OK)
+                {
+                    suc = true;
+                }
+                res.Close();
+            }
+            catch
+            {
+                suc = false;
+            }
+            return suc;
+        }
+
+        UserLogVliDate ce;
+        public event UserLogVliDate logionShow
+        {
+            add
+            {
+                // Lock-free subscription: retry the combine until no other thread has replaced the
+                // delegate between the read and the compare-exchange.
+                UserLogVliDate ce1 = this.ce, ce2;
+                do
+                {
+                    ce2 = ce1;
+                    UserLogVliDate value2 = (UserLogVliDate)Delegate.Combine(ce2, value);
+                    ce1 = System.Threading.Interlocked.CompareExchange<UserLogVliDate>(ref this.ce, value2, ce2);
+                } while (ce1 != ce2);
+            }
+            remove
+            {
+                UserLogVliDate ce1 = this.ce, ce2;
+                do
+                {
+                    ce2 = ce1;
+                    UserLogVliDate value2 = (UserLogVliDate)Delegate.Remove(ce2, value);
+                    ce1 = System.Threading.Interlocked.CompareExchange<UserLogVliDate>(ref this.ce, value2, ce2);
+                } while (ce1 != ce2);
+            }
+        }
+
+
+        /// <summary>
+        /// 登录校验
+        /// </summary>
+        public void logRes()
+        {
+            // The request body is built by string concatenation, so a quote in the user name or
+            // password alters the JSON.
+            string param = "{loginId: \"" + this.userInfo["userName"] + "\", password: \"" + this.userInfo["userPass"] + "\", macadress: \"" + getmac() + "\", fromurl: \"\"}";
+            JObject resp = null;
+            try
+            {
+                HttpResult hper = userLogin(ToolUtil.adres1, param);
+                ToolUtil.cookie = hper.Cookie;
+                ToolUtil.loginId = this.userInfo["userName"];
+                resp = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(hper.Html);
+
+            }
+            catch (Exception e)
+            {
+
+
+            }
+            // Raised even when the login request or parsing failed, in which case handlers receive
+            // null; with no subscribers this call throws.
+            this.ce(resp);
+        }
+
+        /// <summary>
+        /// 写文件
+        /// </summary>
+        /// <param name="fileName"></param>
+        public static void WriteTxt(string fileName, string filetxt)
+        {
+            // FileMode.Create truncates an existing file.
+            FileStream fs = new FileStream(fileName, FileMode.Create);
+            //开始写入
+            byte[] data = System.Text.Encoding.Default.GetBytes(filetxt);
+            //开始写入
+            fs.Write(data, 0, data.Length);
+            //清空缓冲区、关闭流
+            fs.Flush();
+            fs.Close();
+        }
+
+
+        /// <summary>
+        /// 读文件
+        /// </summary>
+        /// <param name="fileName"></param>
+        public static String ReadTxt(string fileName)
+        {
+            if (File.Exists(fileName))
+            {
+                StreamReader sr = new StreamReader(fileName, Encoding.Default);
+                // Only the first line is returned; an empty string means the file does not exist,
+                // and null means it exists but is empty.
+                string line = sr.ReadLine();
+                sr.Close();
+                return line;
+            }
+            return "";
+        }
+    }
+}
