@@ -80,12 +80,12 @@ namespace mdf_md5
             String path = "";
             if ("1".Equals(type))
             {
-                // File name uses the time to the second, so two grabs within one second overwrite
-                // each other's frame.
-                path = "temporarypic\\" + DateTime.Now.ToString("HHmmss") + ".jpg";
+                // File name uses the time to the second, so -y lets a later grab overwrite an
+                // older frame of the same name.
+                path = Path.Combine("temporarypic", DateTime.Now.ToString("HHmmss") + ".jpg");
                 // Seeks to one second in and writes a single frame; the folder must already exist
                 // for the converter to write it.
-                Process(" -ss 00:00:00 -i \"" + url + "\" -ss 00:00:01 -frames:v 1 " + path);
+                Process(" -y -ss 00:00:00 -i \"" + url + "\" -ss 00:00:01 -frames:v 1 " + path);
             }
             else if ("2".Equals(type))
             {
