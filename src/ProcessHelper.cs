@@ -223,9 +223,13 @@ namespace mdf_md5
                 System.Net.NetworkInformation.NetworkInterface[] adapters = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
                 foreach (System.Net.NetworkInformation.NetworkInterface adapter in adapters)
                 {
-                    // Returns the address of the first adapter enumerated, whatever its kind or
-                    // state; the fallback value is returned only when there are no adapters or
-                    // enumeration throws.
+                    // Returns the address of the first adapter enumerated that is not the loopback,
+                    // whatever its state; the fallback value is returned only when there is no such
+                    // adapter or enumeration throws.
+                    if (adapter.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Loopback)
+                    {
+                        continue;
+                    }
                     return BitConverter.ToString(adapter.GetPhysicalAddress().GetAddressBytes());
                 }
             }
