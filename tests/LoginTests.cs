@@ -53,6 +53,7 @@ namespace mdf_md5.Tests
             helper.userInfo = new Dictionary<string, string> { { "userName", "alice" }, { "userPass", "secret" } };
             helper.logionShow += resp => answers.Add(resp);
             helper.logRes();
+            Assert.True(request.Wait(10000), "no request reached adres1");
             string body = request.Result;
             Assert.Contains("\"alice\"", body);
             Assert.Contains("\"secret\"", body);
