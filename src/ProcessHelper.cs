@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 namespace mdf_md5
@@ -64,6 +65,7 @@ namespace mdf_md5
             catch (Exception e)
             {
                 string message = e.Message;
+                throw;
             }
 
         }
@@ -91,10 +93,11 @@ namespace mdf_md5
             {
                 path = url;
             }
-            // The image file stays locked until the Image is disposed, which never happens here.
+            // Both images are disposed once the size is read, so the file is not left locked.
             Image RetImage = System.Drawing.Image.FromFile(path);
             var img = new Bitmap(RetImage);
             var size = new Size(img.Width, img.Height);
+            img.Dispose(); RetImage.Dispose();
             entity.Width = size.Width;
             entity.Height = size.Height;
             return entity;
@@ -124,13 +127,13 @@ namespace mdf_md5
             // ReadToEnd still blocks until the stream closes, so the whole report is read.
             p.WaitForExit(1000);//等待1秒，单位是毫秒  
             string line = reader.ReadToEnd();//读取输出流
+            p.Dispose();
             try
             {
-                // Reads exactly eight characters after "Duration: ", so "Duration: 01:02:03.45"
-                // yields "01:02:03"; fractional seconds are dropped. If the marker is absent,
-                // IndexOf gives -1 and the slice starts near the beginning of the output instead
-                // of throwing.
-                duration = line.Substring(line.IndexOf("Duration: ") + "Duration: ".Length, "00:00:00".Length);
+                // Reads the hh:mm:ss after "Duration: ", so "Duration: 01:02:03.45" yields
+                // "01:02:03"; fractional seconds are dropped. Without the marker, or for
+                // "Duration: N/A", the result stays empty.
+                duration = Regex.Match(line, @"Duration: (\d\d:\d\d:\d\d)").Groups[1].Value;
             }
             catch (Exception e)
             {
@@ -160,16 +163,14 @@ namespace mdf_md5
             StreamReader reader = p.StandardError;//截取输出流  
             p.WaitForExit(1000);//等待1秒，单位是毫秒  
             string line = reader.ReadToEnd();//读取输出流
+            p.Dispose();
             try
             {
-                // Takes the five characters before " fps," plus the separator; for "25 fps," that
-                // slice is "s, 25 ", which has no dot, so characters 3..4 give "25". A value like
-                // "29.97" is rounded to "30".
-                fps = line.Substring(line.IndexOf(" fps,") - "00.00".Length, "00.00 ".Length);
-                if (fps.IndexOf(".") < 0)
-                {
-                    fps = fps.Substring(3, 2);
-                }
+                // Takes the six characters before " fps," plus the separator and keeps what follows
+                // the last comma; for "kb/s, 25 fps," that is " 25 ", for "119.88 fps," all of it.
+                // A value like "29.97" is rounded to "30".
+                fps = line.Substring(line.IndexOf(" fps,") - "000.00".Length, "000.00 ".Length);
+                fps = fps.Substring(fps.LastIndexOf(',') + 1);
                 fps = Math.Round(Double.Parse(fps), 0) + "";
             }
             catch (Exception e)
@@ -308,9 +309,9 @@ namespace mdf_md5
         /// </summary>
         public void logRes()
         {
-            // The request body is built by string concatenation, so a quote in the user name or
-            // password alters the JSON.
-            string param = "{loginId: \"" + this.userInfo["userName"] + "\", password: \"" + this.userInfo["userPass"] + "\", macadress: \"" + getmac() + "\", fromurl: \"\"}";
+            // The user name and password are written as JSON strings, so a quote or backslash in
+            // them is escaped.
+            string param = "{loginId: " + Newtonsoft.Json.JsonConvert.ToString(this.userInfo["userName"]) + ", password: " + Newtonsoft.Json.JsonConvert.ToString(this.userInfo["userPass"]) + ", macadress: \"" + getmac() + "\", fromurl: \"\"}";
             JObject resp = null;
             try
             {

@@ -13,7 +13,7 @@ class LoginHandler(BaseHTTPRequestHandler):
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0))).decode("utf-8")
         # logRes writes JSON-like text with unquoted names: {loginId: "u", password: "p", ...}
-        fields = dict(re.findall(r'(\w+)\s*:\s*"([^"]*)"', body))
+        fields = {k: json.loads(v) for k, v in re.findall(r'(\w+)\s*:\s*("(?:[^"\\]|\\.)*")', body)}
         user = fields.get("loginId")
         ok = user in users and users[user] == fields.get("password")
         if ok:
