@@ -276,29 +276,29 @@ namespace mdf_md5
             return suc;
         }
 
-        UserLogVliDate ce;
+        UserLogVliDate logionShowHandlers;
         public event UserLogVliDate logionShow
         {
             add
             {
                 // Lock-free subscription: retry the combine until no other thread has replaced the
                 // delegate between the read and the compare-exchange.
-                UserLogVliDate ce1 = this.ce, ce2;
+                UserLogVliDate ce1 = this.logionShowHandlers, ce2;
                 do
                 {
                     ce2 = ce1;
                     UserLogVliDate value2 = (UserLogVliDate)Delegate.Combine(ce2, value);
-                    ce1 = System.Threading.Interlocked.CompareExchange<UserLogVliDate>(ref this.ce, value2, ce2);
+                    ce1 = System.Threading.Interlocked.CompareExchange<UserLogVliDate>(ref this.logionShowHandlers, value2, ce2);
                 } while (ce1 != ce2);
             }
             remove
             {
-                UserLogVliDate ce1 = this.ce, ce2;
+                UserLogVliDate ce1 = this.logionShowHandlers, ce2;
                 do
                 {
                     ce2 = ce1;
                     UserLogVliDate value2 = (UserLogVliDate)Delegate.Remove(ce2, value);
-                    ce1 = System.Threading.Interlocked.CompareExchange<UserLogVliDate>(ref this.ce, value2, ce2);
+                    ce1 = System.Threading.Interlocked.CompareExchange<UserLogVliDate>(ref this.logionShowHandlers, value2, ce2);
                 } while (ce1 != ce2);
             }
         }
@@ -328,7 +328,7 @@ namespace mdf_md5
             }
             // Raised even when the login request or parsing failed, in which case handlers receive
             // null; with no subscribers this call throws.
-            this.ce(resp);
+            this.logionShowHandlers(resp);
         }
 
         /// <summary>
