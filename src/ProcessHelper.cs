@@ -315,10 +315,10 @@ namespace mdf_md5
             JObject resp = null;
             try
             {
-                HttpResult hper = userLogin(ToolUtil.adres1, param);
-                ToolUtil.cookie = hper.Cookie;
+                HttpResult result = userLogin(ToolUtil.adres1, param);
+                ToolUtil.cookie = result.Cookie;
                 ToolUtil.loginId = this.userInfo["userName"];
-                resp = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(hper.Html);
+                resp = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(result.Html);
 
             }
             catch (Exception e)
