@@ -64,7 +64,6 @@ namespace mdf_md5
             }
             catch (Exception e)
             {
-                string message = e.Message;
                 throw;
             }
 
